@@ -1,0 +1,8 @@
+namespace PocketDayz
+{
+    /// <summary>
+    /// Sign applied to the step; Unit sets whether one step is a day or a week.
+    /// </summary>
+    public enum Operation { PLUS, MINUS }
+    public enum Unit { DAY, WEEK }
+}
