@@ -93,8 +93,9 @@ namespace PocketDayz {
 
     private void eventsList_OnItemClicked(ClickItemEventArgs e) {
       // Only a click in the square at the right edge of the row, as wide as the row is high,
-      // counts as delete. That is the area where the cross is drawn.
-      if (e.P.X > e.Rect.Width - e.Rect.Height) {
+      // counts as delete. That is the area where the cross is drawn. A tap below the last row
+      // hits no event.
+      if (e.P.X > e.Rect.Width - e.Rect.Height && e.Index < events.Count) {
         Event ev = events[e.Index];
         if (MessageBox.Show(ev.Name, locale["DELETE_EVENT_MESSAGE"], 
           MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes) {

@@ -150,7 +150,7 @@ namespace PocketDayz {
       DateTime d;
       DateTime date = dtpDate2.Value;
       //Only date calculation (without time part)
-      d = date.Date.AddDays((u == Unit.Day ? 1 : 7) * dayz);
+      d = date.Date.AddDays((u == Unit.DAY ? 1 : 7) * dayz);
         
       lResult.Text = d.ToString(this.dtpDate2.CustomFormat);
       // Colour marks the result date: today black, future dark green, past orange.

@@ -10,7 +10,11 @@ namespace PocketDayz {
     [MTAThread]
     static void Main() {
       // Runs the message loop until the main form closes.
-      Application.Run(new MainForm());
+      // A Pocket PC shows the form full screen; so does the desktop, and the resize lets MainForm
+      // pick its digit counts for the screen's orientation.
+      MainForm form = new MainForm();
+      form.Bounds = Screen.PrimaryScreen.WorkingArea;
+      Application.Run(form);
     }
   }
 }

@@ -387,8 +387,9 @@ namespace PocketLib2.Forms {
             // SelectedIndexChanged is raised on mouse up, and only if this tap changed the index.
             m_prevSelection = m_selectedIndex;
             // Hit test by row. For example, Value 4, ItemHeight 12 and Y 30 give 4 + 30/12 = 6. A
-            // tap below the last item gives an index past the end.
-            m_selectedIndex = m_vScroll.Value + e.Y / this.ItemHeight;
+            // tap below the last item gives an index past the end. A Value of -1, left by a layout
+            // with no items, is the top of the list, as in OnPaint.
+            m_selectedIndex = Math.Max( m_vScroll.Value, 0 ) + e.Y / this.ItemHeight;
 
             try {
                 using ( Graphics g = this.CreateGraphics() ) {
