@@ -17,6 +17,21 @@ namespace PocketDayz.Tests {
       return DateTime.Today.AddDays(days).ToString(Get<DateTimePicker>(f, "dtpDate2").CustomFormat);
     }
 
+    /// <summary>
+    /// Whether the cell at index, as painted, holds any pixel of the given colour.
+    /// </summary>
+    private static Boolean Inked(DigitControl c, Int32 index, Color color) {
+      Rectangle r = Rectangle.Intersect((Rectangle) Call(c, "GetDigitRect", index), c.ClientRectangle);
+      using (Bitmap bmp = new Bitmap(c.Width, c.Height)) {
+        c.DrawToBitmap(bmp, new Rectangle(0, 0, c.Width, c.Height));
+        for (Int32 x = r.Left; x < r.Right; x++)
+          for (Int32 y = r.Top; y < r.Bottom; y++)
+            if (bmp.GetPixel(x, y).ToArgb() == color.ToArgb())
+              return true;
+      }
+      return false;
+    }
+
     [Fact]
     public void StartShowsEveryControl() {
       using (MainForm f = Open()) {
@@ -35,8 +50,11 @@ namespace PocketDayz.Tests {
         DigitNumberControl counter = Get<DigitNumberControl>(f, "digitControl");
         date1.Value = DateTime.Today.AddDays(-10);
         Assert.Equal(10, counter.Value);
+        Assert.Equal(new[] { false, false, false, true, true }, Enumerable.Range(0, 5).Select(i => Inked(counter, i, Color.Orange)));
         date1.Value = DateTime.Now.AddDays(3);
         Assert.Equal(-3, counter.Value);
+        Assert.True(Inked(counter, 4, Color.DarkGreen));
+        Assert.False(Inked(counter, 4, Color.Orange));
       }
     }
 
@@ -96,6 +114,8 @@ namespace PocketDayz.Tests {
         TapCell(calc, 3, ClickedEvent.UP);
         TapCell(calc, 4, ClickedEvent.UP);
         Assert.Equal(1010, calc.Value);
+        Assert.False(Inked(calc, 3, Color.Black));
+        Assert.True(Inked(calc, 4, Color.Black));
         calc.DigitsNum = 7;
         TapCell(calc, 1, ClickedEvent.UP);
         Assert.Equal(1010, calc.Value);
