@@ -80,7 +80,10 @@ namespace PocketDayz.Tests {
         Assert.Equal(1, changes);
         foreach (var step in new[] { Tuple.Create(Keys.Down, 3), Tuple.Create(Keys.Up, 2), Tuple.Create(Keys.PageDown, 7),
             Tuple.Create(Keys.End, 19), Tuple.Create(Keys.PageUp, 14), Tuple.Create(Keys.Home, 0) }) {
-          Call(list, "OnKeyDown", new KeyEventArgs(step.Item1));
+          // A key press arrives as WM_KEYDOWN: the control's pre-processing, then its window procedure.
+          Object[] key = { Message.Create(list.Handle, 0x0100, (IntPtr) step.Item1, IntPtr.Zero) };
+          if (!(Boolean) Call(list, "PreProcessMessage", key))
+            Call(list, "WndProc", key);
           Assert.Equal(step.Item2, list.SelectedIndex);
           if (step.Item1 == Keys.End) {
             list.Refresh();

@@ -425,6 +425,11 @@ namespace PocketLib2.Forms {
         }
 
 
+        // Up and Down are the list's own keys, not focus moves, so they reach OnKeyDown.
+        protected override bool IsInputKey( Keys keyData ) {
+            return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey( keyData );
+        }
+
         protected override void OnKeyDown( KeyEventArgs e ) {
             switch ( e.KeyCode ) {
                 case System.Windows.Forms.Keys.Down:
