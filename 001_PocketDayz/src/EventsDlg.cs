@@ -100,11 +100,12 @@ namespace PocketDayz {
         if (MessageBox.Show(ev.Name, locale["DELETE_EVENT_MESSAGE"], 
           MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes) {
           // If the deleted event was the one being edited, leave edit mode so the next save does
-          // not write to a removed index.
+          // not write to a removed index; an edited event below it moves up one index.
           if (editIndex == e.Index) {
             editIndex = -1;
             this.bAdd.Text = locale["ADD"];
-          }
+          } else if (editIndex > e.Index)
+            editIndex--;
           events.RemoveAt(e.Index);
           this.eventsList.Count = events.Count;
           this.eventsList.RefreshItems();
@@ -194,6 +195,11 @@ namespace PocketDayz {
     protected override void Dispose( bool disposing ) {
       if( disposing && components != null ) {
         components.Dispose();
+      }
+      if (disposing) {
+        nameFont.Dispose();
+        dateFont.Dispose();
+        leftAligned.Dispose();
       }
       base.Dispose( disposing );
     }

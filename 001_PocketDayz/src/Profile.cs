@@ -44,7 +44,8 @@ namespace PocketDayz {
       String[] lines = new String[events.Count];
       for (Int32 i = 0; i < lines.Length; i++)
         lines[i] = events[i].DateTime.Ticks.ToString(CultureInfo.InvariantCulture) + ";" + events[i].Name;
-      SaveKey.SetValue(EVENTS, lines, RegistryValueKind.MultiString);
+      using (RegistryKey k = SaveKey)
+        k.SetValue(EVENTS, lines, RegistryValueKind.MultiString);
     }
 
     protected override void load() {
@@ -52,6 +53,8 @@ namespace PocketDayz {
       events = new List<Event>();
       RegistryKey k = Root.OpenSubKey(SaveKeyName);
       String[] lines = k == null ? null : k.GetValue(EVENTS, null) as String[];
+      if (k != null)
+        k.Close();
       if (lines == null)
         return;
       foreach (String line in lines) {

@@ -41,6 +41,15 @@ namespace PocketDayz.Tests {
         Assert.Equal(2, events.Count);
         Modal(() => Tap(list, list.Width - row / 2, row + row / 2), Answer(DialogResult.Yes, "Delete event?", "Second"));
         Assert.Equal(new[] { "Renamed" }, events.Select(e => e.Name));
+        // The box takes the mouse, so the list sees only the press: the event edited below the
+        // deleted one is still the one saved.
+        Add(d, "Second", new DateTime(2022, 7, 3));
+        Tap(list, 10, row / 2);
+        Tap(list, 10, row + row / 2);
+        Modal(() => Call(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, list.Width - row / 2, row / 2, 0)),
+          Answer(DialogResult.Yes, "Delete event?", "Renamed"));
+        Add(d, "Moved", new DateTime(2023, 8, 4));
+        Assert.Equal(new[] { "Moved" }, events.Select(e => e.Name));
       }
     }
 

@@ -97,6 +97,14 @@ namespace PocketDayz.Tests {
         list.EndUpdate();
         list.Refresh();
         Assert.Equal(Enumerable.Range(0, 6), drawn);
+        // A tap below the last item of a short list selects nothing and reports no item.
+        List<Int32> clicked = new List<Int32>();
+        list.OnItemClicked += e => clicked.Add(e.Index);
+        list.Count = 3;
+        list.RefreshItems();
+        Tap(list, 10, 90);
+        Assert.Equal(-1, list.SelectedIndex);
+        Assert.Empty(clicked);
       }
     }
 

@@ -110,9 +110,8 @@ namespace PocketLib2.Forms {
 			// bounds (0,0,100,20) are outlined as (1,0,97,20).
 			r.Width -= 1;
 			r.Inflate(-1, 0);
-			graphics.DrawRectangle(
-				new System.Drawing.Pen(System.Drawing.SystemColors.Highlight),
-				r);
+			using (System.Drawing.Pen p = new System.Drawing.Pen(System.Drawing.SystemColors.Highlight))
+				graphics.DrawRectangle(p, r);
 		}
 
 		///<summary>

@@ -328,6 +328,7 @@ namespace PocketLib2.Forms {
             if ( !this.m_showScrollbar ) {
                 m_vScroll.Visible = false;
 
+                if ( m_bmpOffscreen != null ) m_bmpOffscreen.Dispose();
                 m_bmpOffscreen = new Bitmap( this.Width, this.Height );
                 if ( gxOff != null ) gxOff.Dispose();
                 gxOff = Graphics.FromImage( m_bmpOffscreen );
@@ -387,15 +388,18 @@ namespace PocketLib2.Forms {
             // SelectedIndexChanged is raised on mouse up, and only if this tap changed the index.
             m_prevSelection = m_selectedIndex;
             // Hit test by row. For example, Value 4, ItemHeight 12 and Y 30 give 4 + 30/12 = 6. A
-            // tap below the last item gives an index past the end. A Value of -1, left by a layout
+            // tap below the last item selects nothing (-1). A Value of -1, left by a layout
             // with no items, is the top of the list, as in OnPaint.
             m_selectedIndex = Math.Max( m_vScroll.Value, 0 ) + e.Y / this.ItemHeight;
+            if ( m_selectedIndex >= this.BaseItems.Count )
+                m_selectedIndex = -1;
 
             try {
                 using ( Graphics g = this.CreateGraphics() ) {
                     if ( m_prevSelection != -1 )
                         PaintItem( g, m_prevSelection );
-                    PaintItem( g, m_selectedIndex );
+                    if ( m_selectedIndex != -1 )
+                        PaintItem( g, m_selectedIndex );
                     DrawBorder( g );
                 }
             }
@@ -405,7 +409,7 @@ namespace PocketLib2.Forms {
             if ( !Focused )
                 Focus();
 
-            if ( this.m_onItemClickedEvent != null ) {
+            if ( this.m_onItemClickedEvent != null && m_selectedIndex != -1 ) {
                 // Uses the same rectangle PaintItem gives that row.
                 Rectangle rc = new Rectangle( 0 , ( m_selectedIndex - m_topIndex ) * this.m_itemHeight , this.m_itemWidth , this.m_itemHeight );
 
@@ -566,7 +570,8 @@ namespace PocketLib2.Forms {
             // bottom edges visible.
             rc.Height -= 1;
             rc.Width -= 1;
-            gr.DrawRectangle( new Pen( Color.Black ), rc );
+            using ( Pen pen = new Pen( Color.Black ) )
+                gr.DrawRectangle( pen, rc );
         }
 
         private void PaintItem( Graphics graphics, int Index ) {

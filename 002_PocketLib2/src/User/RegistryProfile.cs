@@ -27,6 +27,7 @@ namespace PocketLib2.User
 		protected override void save() {
 			RegistryKey k = root.CreateSubKey(saveKeyName);
 			SaveABeanToRegistry(k, options);
+			k.Close();
 		}
 		protected override void load() {
 			// If the key is missing, the options keep their defaults and no error is recorded.
@@ -36,6 +37,7 @@ namespace PocketLib2.User
 				if (error != null) {
 					addError(error);
 				}
+				k.Close();
 			}
 		}
 	}

@@ -16,7 +16,9 @@ namespace PocketLib2.Win32 {
                 if (key != null) {
                     // Returns null when the value is missing, and also when the Owner key itself
                     // does not exist.
-                    return (string)key.GetValue("Name",null);
+                    string name = (string)key.GetValue("Name",null);
+                    key.Close();
+                    return name;
                 }
                 return null;
             }
