@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using System.ComponentModel;
-#if !NETCF
-#endif
 
 using PocketLib2.Localization;
 

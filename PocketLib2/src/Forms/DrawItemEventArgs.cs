@@ -78,12 +78,10 @@ namespace PocketLib2.Forms {
 			} else {
 				b = new SolidBrush(this.backColor);
 			}
-			Rectangle r = rect;
 			// The fill moves one pixel right and down and is one pixel shorter. For example,
 			// bounds (0,0,100,20) are filled as (1,1,100,19), leaving the top row and left column
 			// unpainted.
-			r = new Rectangle(r.X + 1, rect.Y, rect.Width, rect.Height - 1);
-			r.Y += 1;
+			Rectangle r = new Rectangle(rect.X + 1, rect.Y + 1, rect.Width, rect.Height - 1);
 			graphics.FillRectangle(b, r);
 			b.Dispose();
 		}
@@ -94,9 +92,7 @@ namespace PocketLib2.Forms {
 			// Uses the same one-pixel offset as DrawBackground(), so both overloads paint the same
 			// area.
 			Brush b = new SolidBrush(color);
-			Rectangle r = rect;
-			r = new Rectangle(r.X + 1, rect.Y, rect.Width, rect.Height - 1);
-			r.Y += 1;
+			Rectangle r = new Rectangle(rect.X + 1, rect.Y + 1, rect.Width, rect.Height - 1);
 			graphics.FillRectangle(b, r);
 			b.Dispose();
 		}

@@ -101,7 +101,7 @@ namespace PocketLib2.Forms {
         /// The 20 is only a starting value; the constructor replaces it with the real scrollbar
         /// width.
         /// </summary>
-        private readonly int SCROLL_WIDTH = 20;
+        private readonly int m_scrollWidth = 20;
         private Image m_bgImage;
 
         /// <summary>
@@ -112,10 +112,10 @@ namespace PocketLib2.Forms {
             m_vScroll = new VScrollBar();
             m_vScroll.Hide();
             m_vScroll.ValueChanged +=
-                new EventHandler( vScrollcroll_ValueChanged );
+                new EventHandler( vScroll_ValueChanged );
             m_vScroll.Value = 0;
             this.Controls.Add( m_vScroll );
-            SCROLL_WIDTH = m_vScroll.Width;
+            m_scrollWidth = m_vScroll.Width;
             m_itemWidth = this.Width;
             // Height to restore in RefreshItems when there is no scrollbar.
             m_origHeight = this.Height;
@@ -164,18 +164,14 @@ namespace PocketLib2.Forms {
                     // The old selection is kept so it can be repainted as unselected.
                     m_prevSelection = m_selectedIndex;
                     m_selectedIndex = value;
-                    try {
-                        // Only the two affected rows are drawn, straight to the screen, instead of
-                        // repainting the whole list. An index past the last item is stored, but
-                        // PaintItem draws nothing for it.
-                        using ( Graphics g = this.CreateGraphics() ) {
-                            if ( m_prevSelection != -1 )
-                                PaintItem( g, m_prevSelection );
-                            PaintItem( g, m_selectedIndex );
-                            DrawBorder( g );
-                        }
-                    }
-                    finally {
+                    // Only the two affected rows are drawn, straight to the screen, instead of
+                    // repainting the whole list. An index past the last item is stored, but
+                    // PaintItem draws nothing for it.
+                    using ( Graphics g = this.CreateGraphics() ) {
+                        if ( m_prevSelection != -1 )
+                            PaintItem( g, m_prevSelection );
+                        PaintItem( g, m_selectedIndex );
+                        DrawBorder( g );
                     }
                     OnSelectedIndexChanged( EventArgs.Empty );
                 }
@@ -291,8 +287,8 @@ namespace PocketLib2.Forms {
 
                 //resize the scrollbar
                 m_vScroll.Bounds =
-                    new Rectangle( this.Width - SCROLL_WIDTH,
-                    0, SCROLL_WIDTH, this.Height );
+                    new Rectangle( this.Width - m_scrollWidth,
+                    0, m_scrollWidth, this.Height );
 
                 // see if we need to draw a scrollbar
                 if ( this.BaseItems.Count > drawCount ) {
@@ -339,8 +335,8 @@ namespace PocketLib2.Forms {
 
                 //resize the scrollbar
                 m_vScroll.Bounds =
-                    new Rectangle( this.Width - SCROLL_WIDTH,
-                    0, SCROLL_WIDTH, this.Height );
+                    new Rectangle( this.Width - m_scrollWidth,
+                    0, m_scrollWidth, this.Height );
 
                 // see if we need to draw a scrollbar
                 if ( this.BaseItems.Count > drawCount ) {
@@ -356,7 +352,7 @@ namespace PocketLib2.Forms {
                 else {
                     m_vScroll.Visible = false;
                     m_vScroll.LargeChange = this.BaseItems.Count;
-                    //make this width the same width (from 0 to Width-SCROLL_WIDTH)
+                    //make this width the same width (from 0 to Width-m_scrollWidth)
                     if ( m_bmpOffscreen != null ) m_bmpOffscreen.Dispose();
                     m_bmpOffscreen = new Bitmap( this.Width, this.Height );
                     if ( gxOff != null ) gxOff.Dispose();
@@ -394,17 +390,12 @@ namespace PocketLib2.Forms {
             if ( m_selectedIndex >= this.BaseItems.Count )
                 m_selectedIndex = -1;
 
-            try {
-                using ( Graphics g = this.CreateGraphics() ) {
-                    if ( m_prevSelection != -1 )
-                        PaintItem( g, m_prevSelection );
-                    if ( m_selectedIndex != -1 )
-                        PaintItem( g, m_selectedIndex );
-                    DrawBorder( g );
-                }
-            }
-            finally {
-
+            using ( Graphics g = this.CreateGraphics() ) {
+                if ( m_prevSelection != -1 )
+                    PaintItem( g, m_prevSelection );
+                if ( m_selectedIndex != -1 )
+                    PaintItem( g, m_selectedIndex );
+                DrawBorder( g );
             }
             if ( !Focused )
                 Focus();
@@ -551,7 +542,7 @@ namespace PocketLib2.Forms {
             m_vScroll.Value = m_vScroll.Value;
         }
 
-        private void vScrollcroll_ValueChanged( object sender, System.EventArgs e ) {
+        private void vScroll_ValueChanged( object sender, System.EventArgs e ) {
             // Refresh paints synchronously, so the list follows the scrollbar immediately.
             this.Refresh();
         }
@@ -574,20 +565,20 @@ namespace PocketLib2.Forms {
                 gr.DrawRectangle( pen, rc );
         }
 
-        private void PaintItem( Graphics graphics, int Index ) {
+        private void PaintItem( Graphics graphics, int index ) {
             // Indexes past the last item draw nothing.
-            if ( ( this.BaseItems.Count - 1 ) < Index ) return;
-            // Row offset from the top visible row. For example, Index 7, top 5 and height 12 give
+            if ( ( this.BaseItems.Count - 1 ) < index ) return;
+            // Row offset from the top visible row. For example, index 7, top 5 and height 12 give
             // y = 24.
-            Rectangle rcBounds = new Rectangle( 0 , ( Index - m_topIndex ) * this.m_itemHeight , this.m_itemWidth , this.m_itemHeight );
+            Rectangle rcBounds = new Rectangle( 0 , ( index - m_topIndex ) * this.m_itemHeight , this.m_itemWidth , this.m_itemHeight );
             DrawItemState state;
-            if ( Index == this.m_selectedIndex ) {
+            if ( index == this.m_selectedIndex ) {
                 state = DrawItemState.Selected;
             }
             else {
                 state = DrawItemState.None;
             }
-            DrawItemEventArgs ev = new DrawItemEventArgs( graphics, this.Font, rcBounds, Index, state );
+            DrawItemEventArgs ev = new DrawItemEventArgs( graphics, this.Font, rcBounds, index, state );
             this.OnDrawItem( this, ev );
         }
 

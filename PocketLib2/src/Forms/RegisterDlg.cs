@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-#if !NETCF
-#endif
 
 using PocketLib2.Localization;
 using PocketLib2.User;
