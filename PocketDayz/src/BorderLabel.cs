@@ -3,8 +3,6 @@ using System.Drawing;
 
 namespace PocketDayz
 {
-    public enum ClickedEvent { NONE, UP, DOWN }
-
     public class BorderLabel : UserControl
     {
         Color borderColor = Color.Black;

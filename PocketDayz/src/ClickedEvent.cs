@@ -1,5 +1,7 @@
 namespace PocketDayz
 {
+    public enum ClickedEvent { NONE, UP, DOWN }
+
     /// <summary>
     /// Sign applied to the step; Unit sets whether one step is a day or a week.
     /// </summary>
