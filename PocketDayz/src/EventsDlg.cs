@@ -125,20 +125,20 @@ namespace PocketDayz {
       using (Brush b = new SolidBrush(e.State == PocketLib2.Forms.DrawItemState.Selected ? Color.Orange : cl)) {
         g.FillRectangle(b, e.Bounds);
       }
-      using (Brush b0 = new SolidBrush(e.State == PocketLib2.Forms.DrawItemState.Selected ? Color.White : Color.Black))
+      using (Brush b = new SolidBrush(e.State == PocketLib2.Forms.DrawItemState.Selected ? Color.White : Color.Black))
       {
-        g.DrawString(ev.Name, nameFont, b0, 
+        g.DrawString(ev.Name, nameFont, b, 
           new RectangleF(r.X + 2 * padding, r.Y + padding, r.Width - eventsList.ItemHeight - 2 * padding, nameHeight), leftAligned);
-        g.DrawString(ev.DateTime.ToShortDateString(), dateFont, b0, 
+        g.DrawString(ev.DateTime.ToShortDateString(), dateFont, b, 
           new RectangleF(r.X + 2 * padding, r.Y + padding + nameHeight, r.Width - eventsList.ItemHeight - 2 * padding, dateHeight), leftAligned);
       }
       // The cross is inset 4 * padding inside the right square and drawn with a pen 2 * padding
       // wide.
-      using (Pen p4 = new Pen(e.State == PocketLib2.Forms.DrawItemState.Selected ? Color.White : Color.Red, 2 * padding)) {
-        g.DrawLine(p4, 
+      using (Pen p = new Pen(e.State == PocketLib2.Forms.DrawItemState.Selected ? Color.White : Color.Red, 2 * padding)) {
+        g.DrawLine(p, 
           r.X + r.Width - eventsList.ItemHeight + 4 * padding, r.Y + 4 * padding, 
           r.X + r.Width - 4 * padding, r.Y + eventsList.ItemHeight - 4 * padding);
-        g.DrawLine(p4,
+        g.DrawLine(p,
           r.X + r.Width - eventsList.ItemHeight + 4 * padding, r.Y + eventsList.ItemHeight - 4 * padding,
           r.X + r.Width - 4 * padding, r.Y + 4 * padding);
       }
