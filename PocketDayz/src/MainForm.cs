@@ -18,8 +18,8 @@ namespace PocketDayz {
     private const Int32 DAYZ_DIGIT_H = 60;
     private const Int32 DAYZ_SPACING = 7;
 
-    private DigitNumberControl digitControl;
-    private DigitOperationControl digitControl2;
+    private DigitNumberControl dayCounter;
+    private DigitOperationControl dateCalculator;
     private BorderLabel lResult;
     private readonly Profile profile = new Profile();
 
@@ -36,14 +36,13 @@ namespace PocketDayz {
       Boolean registered = profile.CheckRPN();
       // Digit positions 1 to 3 are enabled only when registered. Position 0 is not touched here.
       for (Int32 i = 1; i < 4; i++)
-        digitControl2.EnableDigit(i, registered);
+        dateCalculator.EnableDigit(i, registered);
     }
 
     private void LocalizeForm() {
-      Locale locale = profile.Locale;
-      FormLocalizator.LocalizeForm(this, locale);
-      this.digitControl2.Locale = profile.Locale;
-      this.digitControl2.Refresh();
+      FormLocalizator.LocalizeForm(this, profile.Locale);
+      this.dateCalculator.Locale = profile.Locale;
+      this.dateCalculator.Refresh();
     }
 
     private void LoadProfile() {
@@ -62,22 +61,22 @@ namespace PocketDayz {
     private void MyInitializeComponent() {
       this.SuspendLayout();
       using (Graphics g = this.CreateGraphics()) {
-        digitControl = new DigitNumberControl(5);
-        digitControl.DigitWidth = Scale(g, DAYZ_DIGIT_W);
-        digitControl.DigitHeight = Scale(g, DAYZ_DIGIT_H);
-        digitControl.DigitSpacing = Scale(g, DAYZ_SPACING);
-        digitControl.Height = digitControl.DigitHeight + Scale(g, DAYZ_SPACING);
-        digitControl.Location = new Point(100, 100);
-        digitControl.BorderWidth = 1;
-        digitControl.PositiveDigitForeColor = Color.Orange;
-        digitControl.NegativeDigitForeColor = Color.DarkGreen;
-        digitControl.BorderColor = Color.DarkGray;
-        digitControl.DigitBackColor = Color.FromArgb(215, 215, 215);
-        digitControl.BackColor = Color.Gainsboro;
-        digitControl.Font = new Font("Tahoma", 52, FontStyle.Bold);
-        this.Controls.Add(digitControl);
-        digitControl.Dock = DockStyle.Top;
-        digitControl.BringToFront();
+        dayCounter = new DigitNumberControl(5);
+        dayCounter.DigitWidth = Scale(g, DAYZ_DIGIT_W);
+        dayCounter.DigitHeight = Scale(g, DAYZ_DIGIT_H);
+        dayCounter.DigitSpacing = Scale(g, DAYZ_SPACING);
+        dayCounter.Height = dayCounter.DigitHeight + Scale(g, DAYZ_SPACING);
+        dayCounter.Location = new Point(100, 100);
+        dayCounter.BorderWidth = 1;
+        dayCounter.PositiveDigitForeColor = Color.Orange;
+        dayCounter.NegativeDigitForeColor = Color.DarkGreen;
+        dayCounter.BorderColor = Color.DarkGray;
+        dayCounter.DigitBackColor = Color.FromArgb(215, 215, 215);
+        dayCounter.BackColor = Color.Gainsboro;
+        dayCounter.Font = new Font("Tahoma", 52, FontStyle.Bold);
+        this.Controls.Add(dayCounter);
+        dayCounter.Dock = DockStyle.Top;
+        dayCounter.BringToFront();
 
         lLabel.Dock = DockStyle.Top;
         lLabel.BringToFront();
@@ -85,27 +84,27 @@ namespace PocketDayz {
         this.dtpDate2.Dock = DockStyle.Top;
         this.dtpDate2.BringToFront();
 
-        digitControl2 = new DigitOperationControl(7);
-        digitControl2.DigitWidth = Scale(g, 30);
-        digitControl2.DigitHeight = Scale(g, 50);
-        digitControl2.DigitSpacing = Scale(g, 3);
-        digitControl2.Height = digitControl2.DigitHeight + Scale(g, 10);
-        digitControl2.Location = new Point(100, 100);
-        digitControl2.BorderWidth = 1;
-        digitControl2.BorderColor = Color.DarkGray;
-        digitControl2.DigitBackColor = Color.FromArgb(215, 215, 215);
-        digitControl2.BackColor = Color.Gainsboro;
-        digitControl2.ClickColor = Color.Orange;
-        digitControl2.Font = new Font("Tahoma", 38, FontStyle.Bold);
-        digitControl2.OperatorColor = Color.FromArgb(90, 90, 90);
-        digitControl2.EnabledDigitColor = Color.Black;
-        digitControl2.DisabledDigitColor = Color.DarkGray;
-        digitControl2.UnitColor = Color.FromArgb(90, 90, 90);
-        digitControl2.UnitFont = new Font("Tahoma", 28, FontStyle.Bold);
-        digitControl2.OnDigitClicked += new DigitControl.DigitClicked(digitControl2_OnDigitClicked);
-        this.Controls.Add(digitControl2);
-        digitControl2.Dock = DockStyle.Top;
-        digitControl2.BringToFront();
+        dateCalculator = new DigitOperationControl(7);
+        dateCalculator.DigitWidth = Scale(g, 30);
+        dateCalculator.DigitHeight = Scale(g, 50);
+        dateCalculator.DigitSpacing = Scale(g, 3);
+        dateCalculator.Height = dateCalculator.DigitHeight + Scale(g, 10);
+        dateCalculator.Location = new Point(100, 100);
+        dateCalculator.BorderWidth = 1;
+        dateCalculator.BorderColor = Color.DarkGray;
+        dateCalculator.DigitBackColor = Color.FromArgb(215, 215, 215);
+        dateCalculator.BackColor = Color.Gainsboro;
+        dateCalculator.ClickColor = Color.Orange;
+        dateCalculator.Font = new Font("Tahoma", 38, FontStyle.Bold);
+        dateCalculator.OperatorColor = Color.FromArgb(90, 90, 90);
+        dateCalculator.EnabledDigitColor = Color.Black;
+        dateCalculator.DisabledDigitColor = Color.DarkGray;
+        dateCalculator.UnitColor = Color.FromArgb(90, 90, 90);
+        dateCalculator.UnitFont = new Font("Tahoma", 28, FontStyle.Bold);
+        dateCalculator.OnDigitClicked += new DigitControl.DigitClicked(dateCalculator_OnDigitClicked);
+        this.Controls.Add(dateCalculator);
+        dateCalculator.Dock = DockStyle.Top;
+        dateCalculator.BringToFront();
 
         lResult = new BorderLabel();
         lResult.BorderColor = Color.DarkGray;
@@ -120,37 +119,35 @@ namespace PocketDayz {
         dtpDate1.CustomFormat = dtpDate2.CustomFormat =
           System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern + " dddd";
 
-        miClear_Click_1(null, null);
+        miClear_Click(null, null);
       }
       this.ResumeLayout();
     }
 
     protected override void OnResize(EventArgs e) {
       // OnResize can fire from InitializeComponent before these controls exist.
-      if (digitControl != null && digitControl2 != null) {
+      if (dayCounter != null && dateCalculator != null) {
         Rectangle bounds = Screen.PrimaryScreen.Bounds;
         // Digit count follows screen orientation, not form size: 6 and 9 in landscape, 5 and 7 in
         // portrait.
-        if (bounds.Width > Screen.PrimaryScreen.Bounds.Height) {
-          digitControl.DigitsNum = 6;
-          digitControl2.DigitsNum = 9;
+        if (bounds.Width > bounds.Height) {
+          dayCounter.DigitsNum = 6;
+          dateCalculator.DigitsNum = 9;
         } else {
-          digitControl.DigitsNum = 5;
-          digitControl2.DigitsNum = 7;
+          dayCounter.DigitsNum = 5;
+          dateCalculator.DigitsNum = 7;
         }
       }
       base.OnResize(e);
     }
 
-    private void digitControl2_OnDigitClicked(Int32 index, ClickedEvent e) {
-      Unit u = digitControl2.Unit;
+    private void dateCalculator_OnDigitClicked(Int32 index, ClickedEvent e) {
+      Unit u = dateCalculator.Unit;
       // The value counts weeks when the unit is not Day. For example, 3 weeks from 1 March gives
       // 22 March.
-      Int32 dayz = digitControl2.Value;
-      DateTime d;
-      DateTime date = dtpDate2.Value;
+      Int32 dayz = dateCalculator.Value;
       //Only date calculation (without time part)
-      d = date.Date.AddDays((u == Unit.DAY ? 1 : 7) * dayz);
+      DateTime d = dtpDate2.Value.Date.AddDays((u == Unit.DAY ? 1 : 7) * dayz);
         
       lResult.Text = d.ToString(this.dtpDate2.CustomFormat);
       // Colour marks the result date: today black, future dark green, past orange.
@@ -160,7 +157,7 @@ namespace PocketDayz {
 
     private static Int32 Scale(Graphics g, Int32 value) {
       // Rounds up, so 7 at 120 DPI (8.75) becomes 9.
-      return (Int32) Math.Ceiling((Double) (value * g.DpiX/CURDPI));
+      return (Int32) Math.Ceiling(value * g.DpiX/CURDPI);
     }
 
     private void miExit_Click(Object sender, EventArgs e) {
@@ -174,13 +171,13 @@ namespace PocketDayz {
     }
 
     private void dtpDate1_ValueChanged(Object sender, EventArgs e) {
-      digitControl.Value = Event.CalculateDayz(dtpDate1.Value.Date);
+      dayCounter.Value = Event.CalculateDayz(dtpDate1.Value.Date);
     }
 
     private void dtpDate2_ValueChanged(Object sender, EventArgs e) {
       // A date change recomputes the result the same way a digit click does. The index and NONE
       // carry no meaning here.
-      digitControl2_OnDigitClicked(0, ClickedEvent.NONE);
+      dateCalculator_OnDigitClicked(0, ClickedEvent.NONE);
     }
 
     private void miAbout_Click(Object sender, EventArgs e) {
@@ -207,13 +204,13 @@ namespace PocketDayz {
       LocalizeForm();
     }
 
-     private void miClear_Click_1(Object sender, EventArgs e) {
+    private void miClear_Click(Object sender, EventArgs e) {
       dtpDate2.Value = DateTime.Now.Date;
-      digitControl2.Value = 0;
-      digitControl2_OnDigitClicked(0, ClickedEvent.NONE);
+      dateCalculator.Value = 0;
+      dateCalculator_OnDigitClicked(0, ClickedEvent.NONE);
     }
 
-    private void miEditEvents_Click_1(Object sender, EventArgs e) {
+    private void miEditEvents_Click(Object sender, EventArgs e) {
       // The dialog edits clones, so Cancel leaves profile.Events untouched.
       List<Event> evs = new List<Event>();
       foreach (Event ev in profile.Events)
@@ -292,7 +289,7 @@ namespace PocketDayz {
       // miEditEvents
       // 
       this.miEditEvents.Text = "Edit Events";
-      this.miEditEvents.Click += new System.EventHandler(this.miEditEvents_Click_1);
+      this.miEditEvents.Click += new System.EventHandler(this.miEditEvents_Click);
       // 
       // menuItem3
       // 
@@ -331,7 +328,7 @@ namespace PocketDayz {
       // miClear
       // 
       this.miClear.Text = "Clear";
-      this.miClear.Click += new System.EventHandler(this.miClear_Click_1);
+      this.miClear.Click += new System.EventHandler(this.miClear_Click);
       // 
       // cbEvents
       // 

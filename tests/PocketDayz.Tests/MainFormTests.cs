@@ -36,7 +36,7 @@ namespace PocketDayz.Tests {
     public void StartShowsEveryControl() {
       using (MainForm f = Open()) {
         Assert.Equal(new[] { "Menu", "Clear" }, f.Menu.MenuItems.Cast<MenuItem>().Select(m => m.Text));
-        foreach (String name in new[] { "cbEvents", "dtpDate1", "digitControl", "dtpDate2", "digitControl2" })
+        foreach (String name in new[] { "cbEvents", "dtpDate1", "dayCounter", "dtpDate2", "dateCalculator" })
           Assert.True(Get<Control>(f, name).Visible, name);
         Assert.Equal("Here you can calculate dayz:", Get<Label>(f, "lLabel").Text);
         Assert.Equal(Day(f, 0), Get<BorderLabel>(f, "lResult").Text);
@@ -47,7 +47,7 @@ namespace PocketDayz.Tests {
     public void CounterShowsDaysBetweenTodayAndDate1() {
       using (MainForm f = Open()) {
         DateTimePicker date1 = Get<DateTimePicker>(f, "dtpDate1");
-        DigitNumberControl counter = Get<DigitNumberControl>(f, "digitControl");
+        DigitNumberControl counter = Get<DigitNumberControl>(f, "dayCounter");
         date1.Value = DateTime.Today.AddDays(-10);
         Assert.Equal(10, counter.Value);
         Assert.Equal(new[] { false, false, false, true, true }, Enumerable.Range(0, 5).Select(i => Inked(counter, i, Color.Orange)));
@@ -68,14 +68,14 @@ namespace PocketDayz.Tests {
         Assert.Equal("Trip", events.GetItemText(events.Items[0]));
         events.SelectedIndex = 0;
         Assert.Equal(DateTime.Today.AddDays(-100), Get<DateTimePicker>(f, "dtpDate1").Value);
-        Assert.Equal(100, Get<DigitNumberControl>(f, "digitControl").Value);
+        Assert.Equal(100, Get<DigitNumberControl>(f, "dayCounter").Value);
       }
     }
 
     [Fact]
     public void CalculatorTapsDate2AndClearSetTheResultLine() {
       using (MainForm f = Open()) {
-        DigitOperationControl calc = Get<DigitOperationControl>(f, "digitControl2");
+        DigitOperationControl calc = Get<DigitOperationControl>(f, "dateCalculator");
         BorderLabel result = Get<BorderLabel>(f, "lResult");
         Int32 units = calc.DigitsNum - 2;
         TapCell(calc, units, ClickedEvent.UP);
@@ -101,7 +101,7 @@ namespace PocketDayz.Tests {
     [Fact]
     public void UnregisteredLeadingDigitsIgnoreTapsAcrossDigitsNumChanges() {
       using (MainForm f = Open()) {
-        DigitOperationControl calc = Get<DigitOperationControl>(f, "digitControl2");
+        DigitOperationControl calc = Get<DigitOperationControl>(f, "dateCalculator");
         Int32 clicks = 0;
         calc.OnDigitClicked += delegate { clicks++; };
         calc.DigitsNum = 7;
@@ -146,7 +146,7 @@ namespace PocketDayz.Tests {
         Click(f, "miRussian");
         Assert.Equal("Меню", Get<MenuItem>(f, "miMenu").Text);
         Assert.Equal("Здесь можно посчитать дни:", Get<Label>(f, "lLabel").Text);
-        Assert.Equal("н", Get<DigitOperationControl>(f, "digitControl2").Locale["WEEK"]);
+        Assert.Equal("н", Get<DigitOperationControl>(f, "dateCalculator").Locale["WEEK"]);
         Modal(() => Click(f, "miEditEvents"), d => {
           Assert.Equal("События", d.Text);
           Assert.Equal("Добавить", Get<Button>(d, "bAdd").Text);
@@ -171,7 +171,7 @@ namespace PocketDayz.Tests {
         timer.Tick += delegate {
           timer.Stop();
           MainForm f = Application.OpenForms.OfType<MainForm>().Single();
-          counts = new[] { Get<DigitControl>(f, "digitControl").DigitsNum, Get<DigitControl>(f, "digitControl2").DigitsNum };
+          counts = new[] { Get<DigitControl>(f, "dayCounter").DigitsNum, Get<DigitControl>(f, "dateCalculator").DigitsNum };
           Click(f, "miExit");
         };
         timer.Start();
